@@ -1,0 +1,15 @@
+using System.Data.SqlClient;
+using BLL;
+
+namespace GST
+{
+    public partial class gstTax : BllDisposable
+    {
+        /// <summary>
+        /// Only the BllDisposable base constructor runs; no state is set here.
+        /// </summary>
+        public gstTax()
+        {
+        }
+    }
+}
