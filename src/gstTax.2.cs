@@ -6,14 +6,13 @@ using System.Data.SqlClient;
 using System.Text.RegularExpressions;
 using System.Reflection;
 using Oracle.ManagedDataAccess.Client;
-using DAL;
 
 namespace GST
 {
     /// <summary>
     /// Writes the GST batch file and the B2C batch file for one export run from three XML inputs.
     /// </summary>
-    public class gstTax : BLL.BllDisposable
+    public partial class gstTax : BLL.BllDisposable
     {
         /// <summary>
         /// Returns true only when both files are written. tcOutputfile is set once the main file is

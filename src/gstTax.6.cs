@@ -7,7 +7,7 @@ using Oracle.ManagedDataAccess.Client;
 
 namespace GST
 {
-    public class gstTax : BLL.BllDisposable
+    public partial class gstTax : BLL.BllDisposable
     {
         public bool stategstchargesjv(DateTime tdStartdate, DateTime tdEnddate, Ldcommon.ldclasslibrary loLdcommon, int tnDatasessionid, string tcFilepath, string tcSeriescode, string tcSeriestag, string tcExchcode, string tcExchangeoperation, string tcNarrationline1, string tcNarrationline2, string tcNarrationline3, string tcNarrationline4, DateTime tdJournaldate, out string tcOutputfile, int tnAngleselection, int tnBondstampcharges, int tnIncludeauction, string tcGstxmlfile)
         {
