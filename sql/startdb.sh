@@ -10,7 +10,7 @@ fi
 if ! pg_lsclusters -h | grep -q '^15 *main'; then
     pg_createcluster 15 main
 fi
-pg_ctlcluster 15 main start 2>/dev/null || pg_ctlcluster 15 main status >/dev/null
+pg_ctlcluster 15 main start >/dev/null 2>&1 || pg_ctlcluster 15 main status >/dev/null
 cd /tmp
 runuser -u postgres -- psql -q -v ON_ERROR_STOP=1 <<'SQL'
 set client_min_messages = warning;

@@ -406,7 +406,7 @@ namespace GST
                 {
                     if (Regex.Match(ex.StackTrace, @"(?<=\.cs):\w?line \d+").Index > 0)
                     {
-                        lnLineNo = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(".cs:", 0) + 6));
+                        lnLineNo = Convert.ToInt32(Regex.Match(ex.StackTrace, @"(?<=\.cs:\w?line )\d+").Value);
                     }
                 }
                 // The message keeps the exception text and the method name, so the log entry can
