@@ -47,7 +47,7 @@ namespace GST
                     }
                 }
                 loDataTable = new DataTable();
-                lcSqlStatement = "select count(*) Filecnt from ";
+                lcSqlStatement = "select count(*) Filecnt,max(FILETYPE) FILETYPE from ";
                 lcSqlStatement = lcSqlStatement + " GSTQRCODEFILE";
                 lcSqlStatement = lcSqlStatement + " where FIRM_NUM= '" + lcFirmnumber + "'";
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcSqlStatement, loLdcommon.gcConn);
@@ -78,8 +78,8 @@ namespace GST
                 }
                 lcSqlStatement = string.Empty;
                 loTransData = new DataTable();
-                lcSqlStatement = lcSqlStatement + "  select r.IN_NO, nvl(a.Error_Msg,' ') Error_Msg,nvl(a.Error_Cd,' ') Error_Cd,";
-                lcSqlStatement = lcSqlStatement + "nvl(r.EWB_NO,' ') ewbno,nvl(r.queryerror,' ') queryerror ";
+                lcSqlStatement = lcSqlStatement + "  select r.IN_NO invoice_num, nvl(a.Error_Msg,' ') ERR_MSG,nvl(a.Error_Cd,' ') ERR_CD,";
+                lcSqlStatement = lcSqlStatement + "nvl(r.EWB_NO,' ') EWAYBILLNO,nvl(r.queryerror,' ') queryerror ";
                 // Null added dates fall back to a fixed placeholder so the column is never null.
                 lcSqlStatement = lcSqlStatement + "  ,NVL(R.Addedby,' ') Addedby,NVL(R.ADDED_DATE,'01-jan-2000') Added_Date ";
                 lcSqlStatement = lcSqlStatement + "  from GSTGENERATERESPONSE r left join GSTERRORLIST a on R.FIRM_NUM=A.FIRM_NUM";
@@ -246,7 +246,7 @@ namespace GST
                 {
                     //'--For Direct table read--
                     DataTable loGetexctable = new DataTable();
-                    lcSqlStatement = "Select Recid,status_cd,status_sub_cd,EWB_NO,a.ADDEDBY,a.ADDED_DATE from ";
+                    lcSqlStatement = "Select Recid invoice_num,status_cd ERR_MSG,status_sub_cd,EWB_NO,a.ADDEDBY,a.ADDED_DATE EWAYBILLNO from ";
                     lcSqlStatement = lcSqlStatement + " GSTRESPONSE a left join gstthirdparty  b on a.firm_num=b.firm_num ";
                     // Only the first 12 characters of EWB_NO are compared with party_reference.
                     // Nulls on both sides are turned into 'X' so that they still join.
@@ -333,14 +333,13 @@ namespace GST
                     // counts always match iRecid.
                     insCommand.ArrayBindCount = Convert.ToInt32(iRecid.Count);
                     insCommand.Parameters.Clear();
+                    // The four parameter arrays are bound positionally, so their order here must
+                    // match the order of the placeholders in the statement: recid, ewbno, irn,
+                    // date. Each array must also hold exactly ArrayBindCount entries.
+                    insCommand.Parameters.Add(lcRecid).Value = iRecid.ToArray();
                     insCommand.Parameters.Add(lcEwbno).Value = cResEwbno.ToArray();
                     insCommand.Parameters.Add(lcIrn).Value = cResIrnNo.ToArray();
                     insCommand.Parameters.Add(lcDate).Value = dResDate.ToArray();
-                    // The four parameter arrays are bound positionally, so their order here must
-                    // match the order of the placeholders in the statement, not the order the
-                    // parameters were created in. Each array must also hold exactly ArrayBindCount
-                    // entries.
-                    insCommand.Parameters.Add(lcRecid).Value = iRecid.ToArray();
                     int r = insCommand.ExecuteNonQuery();
                 }
                 if ((loTrans != null))

@@ -38,6 +38,16 @@ namespace GST.Tests
             }
         }
 
+        public static DataTable Rows(string tcSql)
+        {
+            DataTable loTable = new DataTable();
+            using (OracleConnection loConn = Connect().gcConn)
+            {
+                new OracleDataAdapter(tcSql, loConn).Fill(loTable);
+            }
+            return loTable;
+        }
+
         public static string Folder()
         {
             string lcFolder = Path.Combine(Path.GetTempPath(), "gsttests", Guid.NewGuid().ToString("N"));
