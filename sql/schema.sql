@@ -11,3 +11,13 @@ create table GSTGENERATERESPONSE (Recid varchar(10), FIRM_NUM varchar(10), Finan
 create table GSTRESPONSE (Recid numeric(20), FIRM_NUM varchar(10), Financial_Yr numeric(4), in_No varchar(100), EWB_NO varchar(100), status_cd varchar(500),
     status_sub_cd varchar(100), ADDEDBY varchar(30), ADDED_DATE timestamp, addeddate date, deleted varchar(1));
 create table gstthirdparty (firm_num varchar(10), party_reference varchar(20), "check" varchar(1));
+
+-- Excisetaxpayable
+create table QBTAX (tdate date, party_cd varchar(20), PARENTCODE varchar(20), REFUND_AMT1 numeric(14,2), REFUND_AMT numeric(14,2));
+create schema FIN_MSDEMO;
+create table FIN_MSDEMO.CLIENT1 (party_cd varchar(20), state varchar(50));
+create table catalog (BR_CODE varchar(20), BROKER_NM varchar(100), PARTY_CD varchar(20), PARTY_NAME varchar(100), PAN_NO varchar(10), VDT date, VCH_NO varchar(20),
+    EXCH_CD varchar(10), SEG_CD varchar(10), BILL_NO varchar(20), TRADE_DT date, TURN_AMT numeric(16,2), ADDRESS varchar(200), LOCATION varchar(50), GROUP_NM varchar(100),
+    GROUP_CD varchar(20), SUB_FAMILY_CD varchar(20), FAMILY_CODE varchar(20), NBR_CODE varchar(20), TEAM_ID varchar(20), INT_EMP varchar(20), HEIRARCHYID varchar(20),
+    NANGAHEIRARCHYID varchar(20), CPNAME varchar(100), CRO varchar(100), SUB_BRANCH varchar(20), SUBCOLAB varchar(20), SUB_ROK_NM varchar(100), REGION_CD varchar(20),
+    ZONE_CODE varchar(20), SUB_BROKER varchar(20));

@@ -45,8 +45,8 @@ namespace GST
 
                  
 
-                string lcMainfilter = string.Empty;
-                string lcSubfilter = string.Empty;
+                string lcMainfilter = " 1=1";
+                string lcSubfilter = " 1=1";
                 string lcBranthfilter = string.Empty;
                 string lcZonefilter = string.Empty;
                 string lcRegionfilter = string.Empty;
@@ -67,16 +67,16 @@ namespace GST
                         if (loLdcommon.gnSubho == 1)
                         {
                             int i = 1;
-                            lcMainfilter = " (CATALOG.BR_CODE='XXX'";
-                            lcSubfilter = " (CATALOG.BR_CODE='XXX'";
+                            lcMainfilter = " (QBMAIN.BR_CODE='XXX'";
+                            lcSubfilter = " (QBMAIN.BR_CODE='XXX'";
                             lcBranthfilter = " (CUSTOMER.BU_NAME='XXX'";
                             lcZonefilter = " (QBMAIN.BROKER_NM='XXX'";
                             lcRegionfilter = " (QBMAIN.BROKER_NM='XXX'";
                             for (i = 0; i <= (loLdcommon.gaSubbranchho.Length - 1); i++)
                             {
                                 string lcBind = BindValue(loCommand, "pbr" + i, loLdcommon.gaSubbranchho[i]);
-                                lcMainfilter = lcMainfilter + " OR CATALOG.BR_CODE=" + lcBind;
-                                lcSubfilter = lcSubfilter + " OR CATALOG.BR_CODE=" + lcBind;
+                                lcMainfilter = lcMainfilter + " OR QBMAIN.BR_CODE=" + lcBind;
+                                lcSubfilter = lcSubfilter + " OR QBMAIN.BR_CODE=" + lcBind;
                                 lcBranthfilter = lcBranthfilter + " OR CUSTOMER.BU_NAME=" + lcBind;
                                 lcZonefilter = lcZonefilter + " OR QBMAIN.BROKER_NM=" + lcBind;
                                 lcRegionfilter = lcRegionfilter + " OR QBMAIN.BROKER_NM=" + lcBind;
@@ -84,8 +84,6 @@ namespace GST
                                 {
                                     if (loLdcommon.gaSubbranchho[i + 1].Trim() != string.Empty)
                                     {
-                                        lcMainfilter = lcMainfilter + " OR ";
-                                        lcSubfilter = lcSubfilter + " OR ";
                                         lcBranthfilter = lcBranthfilter + " OR ";
                                         lcZonefilter = lcZonefilter + " OR ";
                                         lcRegionfilter = lcRegionfilter + " OR ";
@@ -93,8 +91,6 @@ namespace GST
                                     }
                                     else
                                     {
-                                        lcMainfilter = lcMainfilter + ")";
-                                        lcSubfilter = lcSubfilter + ")";
                                         lcBranthfilter = lcBranthfilter + ")";
                                         lcZonefilter = lcZonefilter + ")";
                                         lcRegionfilter = lcRegionfilter + ")";
@@ -102,6 +98,8 @@ namespace GST
                                     }
                                 }
                             }
+                            lcMainfilter = lcMainfilter + ")";
+                            lcSubfilter = lcSubfilter + ")";
                             if (loLdcommon.gnFamilyfilter == 1 || loLdcommon.gnSubFamilyfilter == 1 || loLdcommon.gnDealerfilter == 1 ||
                                 loLdcommon.gnTeamleaderfilter == 1 || loLdcommon.gnIntroducerfilter == 1 || loLdcommon.gnRelationshipfilter == 1 ||
                                 loLdcommon.gnCurDealerfilter == 1 || loLdcommon.gnCrossdealerfilter == 1)
@@ -164,8 +162,8 @@ namespace GST
                         else
                         {
                             string lcBind = BindValue(loCommand, "pbr0", loLdcommon.gcBranchcode);
-                            lcMainfilter = " CATALOG.BR_CODE=" + lcBind;
-                            lcSubfilter = " CATALOG.BR_CODE=" + lcBind;
+                            lcMainfilter = " QBMAIN.BR_CODE=" + lcBind;
+                            lcSubfilter = " QBMAIN.BR_CODE=" + lcBind;
                             lcBranthfilter = " CUSTOMER.BU_NAME=" + lcBind;
                             lcZonefilter = " QBMAIN.BROKER_NM=" + lcBind;
                             lcRegionfilter = " QBMAIN.BROKER_NM=" + lcBind;
@@ -174,7 +172,7 @@ namespace GST
                 }
                 if (!string.IsNullOrWhiteSpace(tcExchangecode))  //EXCHANGE//
                 {
-                    lcRefexchange = " AND QBMAIN.EXCH_CD IN (" + BindInList(loCommand, "pexch", tcExchangecode) + ")";
+                    lcRefexchange = " AND ca.EXCH_CD IN (" + BindInList(loCommand, "pexch", tcExchangecode) + ")";
                 }
 
                 if (tnAngleselection == 1 && tnEntirebranch == 0)               //BRANCH FILTER//
