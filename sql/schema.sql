@@ -21,3 +21,12 @@ create table catalog (BR_CODE varchar(20), BROKER_NM varchar(100), PARTY_CD varc
     GROUP_CD varchar(20), SUB_FAMILY_CD varchar(20), FAMILY_CODE varchar(20), NBR_CODE varchar(20), TEAM_ID varchar(20), INT_EMP varchar(20), HEIRARCHYID varchar(20),
     NANGAHEIRARCHYID varchar(20), CPNAME varchar(100), CRO varchar(100), SUB_BRANCH varchar(20), SUBCOLAB varchar(20), SUB_ROK_NM varchar(100), REGION_CD varchar(20),
     ZONE_CODE varchar(20), SUB_BROKER varchar(20));
+
+-- stategstchargesjv
+create table famgr (cFirmcd numeric(6), cexchcd varchar(10), cangle varchar(2), cpaytype varchar(1), ccontrstatus varchar(1), cbookcd varchar(20), ccontrtype varchar(20),
+    fgrandtotal numeric(14,2), fservicetax numeric(14,2), fsecuritytranscharge numeric(14,2), fsecuritytaxes numeric(14,2), fsebiturnoverchrg numeric(14,2),
+    fkrish_privilage numeric(14,2), fstamp_duty numeric(14,2), rounding_diff numeric(14,2));
+create table stcgroup (cFirmcd numeric(6), cProductcode varchar(20), cGstgroup varchar(20), ntype numeric(1), gst_posgst varchar(20), cstatename varchar(50),
+    cgstin varchar(20), cactpan varchar(20));
+create table stmain (cfirmcd numeric(6), ctype varchar(10), ccode varchar(20), cdescript varchar(100));
+create table stVchrH (cfirmcd numeric(6), cfinyear numeric(4), ccode varchar(10), cserial varchar(10), cVchrno varchar(12));

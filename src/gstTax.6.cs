@@ -94,21 +94,24 @@ namespace GST
 
                 loGsttempdt = new DataTable();
                 lcSqlstatement = string.Empty;
-                // The first query fetches only ledger rows with ntype 4. The loop below asks for
-                // ntype 1 to 4, so the kinds it can match depend on what this query returns.
+                // The first query fetches the ledger rows of ntype 1 to 4, the four kinds that the
+                // loop below asks for.
                 lnContracttypeid = 4;
                 lcSqlstatement = "select cast(nvl(nvl(a.fgrandtotal,0),0)-nvl(nvl(a.fservicetax,0),0)-";
                 lcSqlstatement += "nvl(nvl(a.fsecuritytranscharge,0),0)-nvl(a.fsecuritytaxes,0)-";
                 lcSqlstatement += "nvl(nvl(a.fsebiturnoverchrg,0),0)-nvl(a.fkrish_privilage,0)-nvl(a.fstamp_duty,0)+nvl(a.rounding_diff,0)  as number(12,2)) as value, ";
                 lcSqlstatement += "nvl(a.cangle,'') as cangle, nvl(b.cstatename,'') as cstatename, ";
-                lcSqlstatement += "nvl(b.cgstin,'') as cgstin,nvl(b.cactpan,'') as cactpan,nvl(a.ccontrtype,'') as ccontrtype ";
-                lcSqlstatement += "from famgr where cFirmcd=0 and cexchcd=?";
-                lcSqlstatement += " and cangle=? and cpaytype='R' and ccontrstatus!='C' ";
-                lcSqlstatement += " and cbookcd references connection stcgroup cProductcode) ";
-                lcSqlstatement = lcSqlstatement + " and cFirmcd=" + loLdcommon.gcFirmnumber + "";
-                lcSqlstatement = lcSqlstatement + " and ccontrtype references connection stcgroup cGstgroup and ntype ='" + lnContracttypeid.ToString() + "'";
+                lcSqlstatement += "nvl(b.cgstin,'') as cgstin,nvl(b.cactpan,'') as cactpan,nvl(a.ccontrtype,'') as ccontrtype,b.ntype,b.gst_posgst ";
+                lcSqlstatement += "from famgr a,stcgroup b where b.cFirmcd=0 and cexchcd=:cexchcd";
+                lcSqlstatement += " and cangle=:cangle and cpaytype='R' and ccontrstatus!='C' ";
+                lcSqlstatement += " and a.cbookcd=b.cProductcode ";
+                lcSqlstatement = lcSqlstatement + " and a.cFirmcd=" + loLdcommon.gcFirmnumber + "";
+                lcSqlstatement = lcSqlstatement + " and a.ccontrtype=b.cGstgroup and ntype <='" + lnContracttypeid.ToString() + "'";
 
-                loLdcommon.moDataadapter = new OracleDataAdapter(lcSqlstatement, loLdcommon.gcConn);
+                OracleCommand loLedgercommand = new OracleCommand(lcSqlstatement, loLdcommon.gcConn);
+                loLedgercommand.Parameters.Add(new OracleParameter("cexchcd", tcExchcode));
+                loLedgercommand.Parameters.Add(new OracleParameter("cangle", tnAngleselection));
+                loLdcommon.moDataadapter = new OracleDataAdapter(loLedgercommand);
                 loLdcommon.moDataadapter.Fill(loGsttempdt);
                 // No ledger rows at all stops the run before any file is opened.
                 if (loGsttempdt.Rows.Count == 0)

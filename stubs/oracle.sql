@@ -10,3 +10,4 @@ create operator = (leftarg = text, rightarg = numeric, function = oracle_eq);
 create function oracle_like(numeric, text) returns boolean language sql immutable as 'select $1::text like $2';
 create operator ~~ (leftarg = numeric, rightarg = text, function = oracle_like);
 create function lpad(numeric, integer, text) returns text language sql immutable as 'select lpad($1::text, $2, $3)';
+create function to_number(text) returns numeric language sql immutable as 'select $1::numeric';
