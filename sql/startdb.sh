@@ -8,7 +8,7 @@ if [ ! -x /usr/lib/postgresql/15/bin/postgres ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y postgresql
 fi
 if ! pg_lsclusters -h | grep -q '^15 *main'; then
-    pg_createcluster 15 main
+    pg_createcluster 15 main >/dev/null
 fi
 pg_ctlcluster 15 main start >/dev/null 2>&1 || pg_ctlcluster 15 main status >/dev/null
 cd /tmp
