@@ -315,7 +315,7 @@ namespace GST
                         // This is "when not matched" only: entries already in the table are left
                         // untouched, and only missing ones are inserted. Running the same file
                         // twice adds nothing the second time.
-                        lcSqlStatement = lcSqlStatement + ") when not matched then Insert (Recid,Addedby,Added_Date,ewb_no,in_No,dt_added) values (Lpad(orasrc.ora_recid,10,'0'),'REMITANCEAPP',orasrc.ora_date,orasrc.ora_ewbno,orasrc.ora_irn,sysdate)";
+                        lcSqlStatement = lcSqlStatement + ") when not matched then Insert (Recid,FIRM_NUM,Financial_Yr,Addedby,Added_Date,ewb_no,in_No,dt_added) values (Lpad(orasrc.ora_recid,10,'0'),'" + lcFirmnumber + "'," + loLdcommon.gnFinancialyear.ToString() + ",'REMITANCEAPP',orasrc.ora_date,orasrc.ora_ewbno,orasrc.ora_irn,sysdate)";
                     }
                     else
                     {
@@ -325,7 +325,7 @@ namespace GST
                         lcSqlStatement = lcSqlStatement + "from dual ) orasrc ";
                         lcSqlStatement = lcSqlStatement + "on ((GSTRESPONSE.Recid=orasrc.ora_recid) and (GSTRESPONSE.FIRM_NUM='" + lcFirmnumber + "'";
                         lcSqlStatement = lcSqlStatement + " and GSTRESPONSE.Financial_Yr=" + loLdcommon.gnFinancialyear.ToString() + ")";
-                        lcSqlStatement = lcSqlStatement + ") when not matched then Insert (Recid,Addedby,Added_Date,ewb_no,in_No) values (orasrc.ora_recid,'REMITANCEAPP',orasrc.ora_date,orasrc.ora_ewbno,orasrc.ora_irn)";
+                        lcSqlStatement = lcSqlStatement + ") when not matched then Insert (Recid,FIRM_NUM,Financial_Yr,Addedby,Added_Date,ewb_no,in_No) values (orasrc.ora_recid,'" + lcFirmnumber + "'," + loLdcommon.gnFinancialyear.ToString() + ",'REMITANCEAPP',orasrc.ora_date,orasrc.ora_ewbno,orasrc.ora_irn)";
                     }
                     insCommand.CommandText = lcSqlStatement;
                     // Array binding runs the merge once per collected invoice in a single round

@@ -36,14 +36,19 @@ namespace GST.Tests
         {
             ldclasslibrary loLdcommon = Firm("7", "I");
 
-            DataTable loRows = new gstTax().Qrresponsefile(loLdcommon, File("1001", "1002"), false, mdTransactiondate);
+            string lcFile = File("1001", "1002");
+            DataTable loRows = new gstTax().Qrresponsefile(loLdcommon, lcFile, false, mdTransactiondate);
+            // The same file a second time adds nothing: each response is stored once, with its firm and year.
+            ldclasslibrary loAgain = Db.Connect("7");
+            loAgain.gnFinancialyear = 2026;
+            new gstTax().Qrresponsefile(loAgain, lcFile, false, mdTransactiondate);
 
             Assert.Equal(new[] { "1001|EWB0|IRN0|2026-12-05 10:00:00", "1002|EWB1|IRN1|2026-12-05 10:01:00" },
                 loRows.Rows.Cast<DataRow>().Select(loRow => loRow["invoice_num"] + "|" + loRow["ERR_MSG"] + "|" + loRow["ERR_CD"] + "|" + loRow["EWAYBILLNO"]));
             Assert.Equal("No of invoices applied is : 2", loLdcommon.gcErrormessage);
-            Assert.Equal(new[] { "1001|EWB0|IRN0|REMITANCEAPP|05/12/2026 10:00", "1002|EWB1|IRN1|REMITANCEAPP|05/12/2026 10:01" },
-                Db.Rows("select Recid, ewb_no, in_No, Addedby, Added_Date from GSTRESPONSE order by Recid").Rows.Cast<DataRow>()
-                    .Select(loRow => loRow["Recid"] + "|" + loRow["ewb_no"] + "|" + loRow["in_No"] + "|" + loRow["Addedby"] + "|" + ((DateTime)loRow["Added_Date"]).ToString("dd/MM/yyyy HH:mm")));
+            Assert.Equal(new[] { "1001|7|2026|EWB0|IRN0|REMITANCEAPP|05/12/2026 10:00", "1002|7|2026|EWB1|IRN1|REMITANCEAPP|05/12/2026 10:01" },
+                Db.Rows("select Recid, FIRM_NUM, Financial_Yr, ewb_no, in_No, Addedby, Added_Date from GSTRESPONSE order by Recid").Rows.Cast<DataRow>()
+                    .Select(loRow => loRow["Recid"] + "|" + loRow["FIRM_NUM"] + "|" + loRow["Financial_Yr"] + "|" + loRow["ewb_no"] + "|" + loRow["in_No"] + "|" + loRow["Addedby"] + "|" + ((DateTime)loRow["Added_Date"]).ToString("dd/MM/yyyy HH:mm")));
         }
 
         [Fact]
