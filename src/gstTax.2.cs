@@ -164,9 +164,10 @@ namespace GST
 
                 for (int k = 0; k <= loXmldata.Rows.Count - 1; k++)
                 {
-                    // Each row starts with a fixed record type of 1 and a residence of 1, followed
-                    // by tax code and the three domestic amounts summed.
-                    srwritegst.WriteLine("1" + '|' + Convert.ToString(loXmldata.Rows[k]["DocTaxCode"]).Trim() + '|' + '1' + '|' + Convert.ToString(Convert.ToDouble(loXmldata.Rows[k]["DomRated"]) + Convert.ToDouble(loXmldata.Rows[k]["DomExemp"]) + Convert.ToDouble(loXmldata.Rows[k]["DomZero"])) + '|');
+                    // Each row has a fixed record type of 1 and a residence of 1, the tax code under
+                    // TYPE and the three domestic amounts summed under GOODS AMT; the other columns
+                    // of the header stay empty.
+                    srwritegst.WriteLine("1" + '|' + '|' + '1' + '|' + '|' + '|' + Convert.ToString(loXmldata.Rows[k]["DocTaxCode"]).Trim() + '|' + '|' + '|' + '|' + Convert.ToString(Convert.ToDouble(loXmldata.Rows[k]["DomRated"]) + Convert.ToDouble(loXmldata.Rows[k]["DomExemp"]) + Convert.ToDouble(loXmldata.Rows[k]["DomZero"])) + '|');
                 }
                 if (srwritegst != null)
                 {
@@ -195,7 +196,7 @@ namespace GST
                 {
                     if (Regex.Match(ex.StackTrace, @"(:::\sline=([0-9]+)$)").Index > 0)
                     {
-                        lnio = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":::", 0) + 6));
+                        lnio = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":::", 0) + 9));
                     }
                 }
 
@@ -214,7 +215,7 @@ namespace GST
             {
                 // This runs after every return path, so callers must open a new connection before
                 // reusing loLdcommon.
-                loLdcommon.moDataadapter.Dispose();
+                loLdcommon.moDataadapter?.Dispose();
                 loLdcommon.moDataadapter = null;
                 loLdcommon.gcConn.Dispose();
                 loLdcommon.gcConn = null;
