@@ -398,6 +398,7 @@ namespace GST
             }
             catch (System.Exception ex)
             {
+                loSw?.Dispose();
 
                 // The line number stays 0 when the stack trace carries no file and line
                 // information.
@@ -426,7 +427,7 @@ namespace GST
                 // This runs on every exit, including the success path. Both shared objects on
                 // loLdcommon are disposed and set to null, so callers cannot reuse them
                 // afterwards.
-                loLdcommon.moDataadapter.Dispose();
+                loLdcommon.moDataadapter?.Dispose();
                 loLdcommon.moDataadapter=null;
                 loLdcommon.gcConn.Dispose();
                 loLdcommon.gcConn=null;

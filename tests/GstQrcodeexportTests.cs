@@ -79,6 +79,11 @@ namespace GST.Tests
             Assert.Equal(string.Empty, lcOutput + lcB2coutput);
             Assert.Equal(new[] { "rows.xml" }, Directory.GetFiles(lcFolder).Select(Path.GetFileName));
 
+            // The same session again, with a new connection and a missing file.
+            loLdcommon.gcConn = Db.Connect().gcConn;
+            Assert.False(new gstTax().GstQrcodeexport(loLdcommon, lcFolder + "none.xml", out _, lcFolder, 1, out _));
+            Assert.Equal("Additional information - XML file path" + lcFolder + "none.xml doesn't exists.", loLdcommon.gcErrormessage);
+
             lcXml = Db.Xml(lcFolder, "bad.xml", maColumns, Row("INV1", "", "not a date"));
             loLdcommon = Firm("Text_429251", "SUP1");
             Assert.False(new gstTax().GstQrcodeexport(loLdcommon, lcXml, out _, lcFolder, 1, out _));
