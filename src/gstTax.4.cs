@@ -25,6 +25,7 @@ namespace GST
             List<string> cResEwbno = new List<string>();
             List<string> cResIrnNo = new List<string>();
             List<DateTime> dResDate = new List<DateTime>();
+            StreamReader objReader = null;
             try
             {
                 //Server connection 
@@ -99,7 +100,6 @@ namespace GST
                 {
                     if ((File.Exists(tcResponsefile)))
                     {
-                        StreamReader objReader = null;
                         objReader = File.OpenText(tcResponsefile);
                         // Skips the header line. A file containing only a header adds no rows, and
                         // the merge is then skipped because iRecid is empty.
@@ -364,9 +364,9 @@ namespace GST
                     lcSqlStatement = lcSqlStatement + " AND addeddate='" + tdTransactiondate.ToString(loLdcommon.gcDateformat) + "'";
                     loLdcommon.moDataadapter = new OracleDataAdapter(lcSqlStatement, loLdcommon.gcConn);
                     int loDatarow3 = loLdcommon.moDataadapter.Fill(loChkdatatab);
-                    // The delete runs only when the max RECID is 0, that is, when no row matched
+                    // The delete runs only when the max RECID is not 0, that is, when a row matched
                     // the same filter. The delete uses that same filter.
-                    if (Convert.ToInt32(loChkdatatab.Rows[0]["Recid"]) == 0)
+                    if (Convert.ToInt64(loChkdatatab.Rows[0]["Recid"]) != 0)
                     {
                         lcSqlStatement = "Delete from GSTRESPONSE";
                         lcSqlStatement = lcSqlStatement + " Where RECID like '%' || lpad('" + lcFirmnumber + "'";
@@ -405,6 +405,7 @@ namespace GST
                 loTrans?.Dispose();
                 loTrans = null;
                 insCommand.Parameters.Clear();
+                insCommand.Dispose();
                 insCommand = null;
                 lcSqlStatement = null;
                 loDataTable?.Dispose();
@@ -423,13 +424,13 @@ namespace GST
             {
                 string loStackTrace = string.Empty;
                 // Takes the text after the first "line" in the stack trace, skipping "line" and
-                // the following space and digits offset. This is done only when a line marker
-                // exists past the start.
+                // the following space. This is done only when a line marker exists past the
+                // start.
                 if (System.Text.RegularExpressions.Regex.IsMatch(ex.StackTrace, @"line\s*[0-9]+"))
                 {
                     if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, @"line\s*[0-9]+").Index > 0)
                     {
-                        loStackTrace = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf("line", 0) + 6));
+                        loStackTrace = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf("line", 0) + 5));
                     }
                 }
                 loLdcommon.gcErrormessage = "Issue in Deleting QR Response \n" + ex.Message + Environment.NewLine + "Method : " + MethodInfo.GetCurrentMethod().Name + "\nLine No : " + loStackTrace;
@@ -455,6 +456,8 @@ namespace GST
             {
                 // Always runs. The shared connection is disposed and set to null, so the caller
                 // must supply a new connection before calling again.
+                objReader?.Dispose();
+                insCommand?.Dispose();
                 loLdcommon.moDataadapter?.Dispose();
                 loLdcommon.moDataadapter = null;
                 loLdcommon.gcConn.Dispose();

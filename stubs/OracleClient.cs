@@ -99,7 +99,7 @@ namespace Oracle.ManagedDataAccess.Client
         public void Clear() => maParameters.Clear();
     }
 
-    public class OracleCommand
+    public class OracleCommand : IDisposable
     {
         // A string literal, a :name placeholder, sysdate, or Oracle's number(p,s) type.
         private static readonly Regex moTokens = new Regex(@"'[^']*'|(?<!:):([A-Za-z_]\w*)|\bsysdate\b|\bnumber\s*\(", RegexOptions.IgnoreCase);
@@ -127,6 +127,11 @@ namespace Oracle.ManagedDataAccess.Client
         public bool BindByName { get; set; }
 
         public int ArrayBindCount { get; set; }
+
+        // Each statement's Npgsql command is disposed when it has run; nothing is held here.
+        public void Dispose()
+        {
+        }
 
         /// <summary>
         /// Runs the statement once, or once for each element of the parameters' arrays when
