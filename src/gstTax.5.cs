@@ -57,7 +57,7 @@ namespace GST
 
               
                 DataTable loDataTable = new DataTable();
-                OracleCommand loCommand = new OracleCommand();
+                using OracleCommand loCommand = new OracleCommand();
                 loCommand.BindByName = true;
                 string lcRefFirmfilter = string.Empty;
                 if (loLdcommon.gcBranchid.Substring(0, 1) == "8")
@@ -105,7 +105,7 @@ namespace GST
                                 loLdcommon.gnCurDealerfilter == 1 || loLdcommon.gnCrossdealerfilter == 1)
                             {
                                 i = 0;
-                                lcRefFirmfilter = " (QBMAIN.BR_CODE='XXX'";
+                                lcRefFirmfilter = " AND (QBMAIN.BR_CODE='XXX'";
                                 for (i = 0; i <= (loLdcommon.gaSubbranchcode.Length - 1); i++)
                                 {
                                     if (loLdcommon.gnFamilyfilter == 1)
@@ -146,16 +146,15 @@ namespace GST
                                     {
                                         if (loLdcommon.gaSubbranchcode[i + 1].Trim() != string.Empty)
                                         {
-                                            lcRefFirmfilter = lcRefFirmfilter + " OR ";
                                             continue;
                                         }
                                         else
                                         {
-                                            lcRefFirmfilter = lcRefFirmfilter + ")";
                                             break;
                                         }
                                     }
                                 }
+                                lcRefFirmfilter = lcRefFirmfilter + ")";
                             }
                         }
 
@@ -229,7 +228,7 @@ namespace GST
                     lcQuery += "(select nvl(z.REFUND_AMT1,0) as REFUND_AMT1,cl.state,ca.* from QBTAX z,FIN_MSDEMO.CLIENT1 Cl,catalog ca where to_date(to_char(z.tdate,'dd/MM/yyyy'),'dd/mm/yyyy') between";
                     lcQuery += " to_date('" + tdStartdate.ToString("dd/MM/yyyy") + "','dd/mm/yyyy') AND to_date('" + tdEnddate.ToString("dd/MM/yyyy") + "','dd/mm/yyyy')" + lcRefexchange;
                     lcQuery += " AND z.party_cd=cl.party_cd(+) AND Z.PARENTCODE=CA.BR_CODE) QBMAIN ";
-                    lcQuery += " WHERE " + lcMainfilter + lcStatefilter + lcRegionselection + lcZoneselection;
+                    lcQuery += " WHERE " + lcMainfilter + lcRefFirmfilter + lcStatefilter + lcRegionselection + lcZoneselection;
                     lcQuery += " ORDER BY QBMAIN.ZONE_CODE, QBMAIN.REGION_CD, QBMAIN.BR_CODE, QBMAIN.FAMILY_CODE, QBMAIN.SUB_FAMILY_CD, TO_CHAR(QBMAIN.TRADE_DT,'YYYYMMDD'), QBMAIN.BILL_NO ASC";
                 }
                 else
@@ -271,7 +270,7 @@ namespace GST
                     lcQuery += "(select nvl(z.REFUND_AMT,0) as REFUND_AMT,cl.state,ca.* from QBTAX z,FIN_MSDEMO.CLIENT1 Cl,catalog ca where to_date(to_char(z.tdate,'dd/MM/yyyy'),'dd/mm/yyyy') between";
                     lcQuery += " to_date('" + tdStartdate.ToString("dd/MM/yyyy") + "','dd/mm/yyyy') AND to_date('" + tdEnddate.ToString("dd/MM/yyyy") + "','dd/mm/yyyy')" + lcRefexchange;
                     lcQuery += " AND z.party_cd=cl.party_cd(+) AND Z.PARENTCODE=CA.BR_CODE) QBMAIN ";
-                    lcQuery += " WHERE " + lcSubfilter;
+                    lcQuery += " WHERE " + lcSubfilter + lcRefFirmfilter;
                     lcQuery += " ORDER BY QBMAIN.ZONE_CODE, QBMAIN.REGION_CD, QBMAIN.SUB_BROKER, QBMAIN.FAMILY_CODE, QBMAIN.SUB_FAMILY_CD, TO_CHAR(QBMAIN.TRADE_DT,'YYYYMMDD'), QBMAIN.BILL_NO ASC";
                 }
                 loCommand.CommandText = lcQuery;
@@ -294,7 +293,7 @@ namespace GST
                 {
                     if (Regex.Match(ex.StackTrace, @"(?<=\s)line \d{1,}$").Index > 0)
                     {
-                        lnLineno = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(@"line", 0) + 6));
+                        lnLineno = Convert.ToInt32(Regex.Match(ex.StackTrace, @"(?<=\s)line \d{1,}$").Value.Substring(5));
                     }
                 }
                 loLdcommon.gcErrormessage = "#ERROR :" + ex.Message + Environment.NewLine + "#MODULE :" + MethodBase.GetCurrentMethod().Name + "  #PROGRAM :" + lnLineno.ToString();
@@ -308,7 +307,7 @@ namespace GST
 
             finally
             {
-                loLdcommon.moDataadapter.Dispose();
+                loLdcommon.moDataadapter?.Dispose();
                 loLdcommon.moDataadapter = null;
                 loLdcommon.gcConn.Dispose();
                 loLdcommon.gcConn = null;

@@ -18,7 +18,7 @@ namespace GST.Tests
             }
             foreach (object[] laRow in new[] { new object[] { "B1", "NSE", "Z1" }, new object[] { "B1", "MCX", "Z1" }, new object[] { "B2", "NSE", "Z2" }, new object[] { "B3", "BSE", "Z3" } })
             {
-                Db.Exec("insert into catalog (BR_CODE, EXCH_CD, ZONE_CODE, BROKER_NM) values (:code, :exchange, :zone, :name)", laRow[0], laRow[1], laRow[2], "Branch " + laRow[0]);
+                Db.Exec("insert into catalog (BR_CODE, EXCH_CD, ZONE_CODE, BROKER_NM, FAMILY_CODE) values (:code, :exchange, :zone, :name, :family)", laRow[0], laRow[1], laRow[2], "Branch " + laRow[0], "FAM" + laRow[0]);
             }
             foreach (object[] laRow in new[] { new object[] { new DateTime(2026, 12, 5), "P1", "B1" }, new object[] { new DateTime(2026, 11, 30), "P1", "B1" }, new object[] { new DateTime(2026, 12, 6), "P2", "B2" }, new object[] { new DateTime(2026, 12, 7), "P3", "B3" } })
             {
@@ -61,6 +61,22 @@ namespace GST.Tests
         public void A_list_of_branches_takes_each_branch()
         {
             Assert.Equal(new[] { "B1|NSE|KA|10.00", "B2|NSE|MH|10.00" }, Run(User("8001", "B1", "B2"), 1, "NSE", ""));
+        }
+
+        [Fact]
+        public void A_family_restricted_user_gets_only_the_rows_of_its_families()
+        {
+            ldclasslibrary loLdcommon = User("8001", "B1", "B2");
+            loLdcommon.gnFamilyfilter = 1;
+            loLdcommon.gaSubbranchcode = new[] { "FAMB2", "FAMB3" };
+
+            Assert.Equal(new[] { "B2|NSE|MH|10.00" }, Run(loLdcommon, 1, "NSE", ""));
+
+            // The same session again, with a connection that is not open.
+            loLdcommon.gcConn = Db.Connect().gcConn;
+            loLdcommon.gcConn.Close();
+            Assert.Null(new gstTax().Excisetaxpayable(0, "", mdStart, mdEnd, 1, "", "", 1, "", 1, "", 1, "", "", loLdcommon));
+            Assert.Equal("UNABLE TO FIND DATABASE CONNECTION!", loLdcommon.gcErrormessage);
         }
 
         [Fact]
