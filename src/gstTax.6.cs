@@ -176,6 +176,8 @@ namespace GST
                 string[] laAmountcolumns = { "cgst_value", "igst_value", "sgst_value", "ugst_value" };
                 string[] laAdjustcolumns = { "cgst_rounddiff", "igst_rounddiff", "sgst_rounddiff", "ugst_rounddiff" };
                 string[] laVouchernarrations = { lcCgstvchnonarr, lcIgstvchnonarr, lcSgstvchnonarr, lcUgstvchnonarr };
+                // Vouchers written so far in this file; each pair takes the next number after them.
+                int lnVouchercount = 0;
 
                 for (int lnI = 0; lnI <= loGsthsntable.Rows.Count - 1; lnI++)
                 {
@@ -216,8 +218,8 @@ namespace GST
 
                         loGstseriesdt.Clear();
                         // The next voucher number is the highest numeric cVchrno for this firm,
-                        // financial year, series code and serial, plus one. With no rows, nvl
-                        // makes it 1.
+                        // financial year, series code and serial, plus one, plus the vouchers
+                        // already written to this file. With no rows, nvl makes the first 1.
                         lcSqlstatement = "select lpad(nvl(max(to_number(cVchrno)),0)+1,12,'0') as cVchrno from stVchrH where cfirmcd= " + loLdcommon.gcFirmnumber + "";
                         lcSqlstatement = lcSqlstatement + " and cfinyear= " + loLdcommon.gcFinancialyear + " and ccode=:ccode and cserial=:cserial";
                         OracleCommand loSeriescommand = new OracleCommand(lcSqlstatement, loLdcommon.gcConn);
@@ -243,7 +245,7 @@ namespace GST
                         }
                         // Convert.ToInt32 throws on a value above int range. The catch block below
                         // then reports it.
-                        int lnVoucherno = Convert.ToInt32(loGstseriesdt.Rows[0]["cVchrno"]);
+                        int lnVoucherno = Convert.ToInt32(loGstseriesdt.Rows[0]["cVchrno"]) + lnVouchercount++;
                         string lcStringvoucherno = lnVoucherno.ToString().Trim();
                         // The database pads to 12 digits, but the conversion to int drops the
                         // leading zeros, and they are then padded back to 7. For series code "JV"
@@ -290,7 +292,8 @@ namespace GST
                 ///////////////////////
                 //clean up of variables
                 ///////////////////////
-                string lcStacktrace = string.Empty; if (Regex.IsMatch(loException.StackTrace, "line [0-9]*")) { if (Regex.Match(loException.StackTrace, "line [0-9]*").Index > 0) { lcStacktrace = Convert.ToString(loException.StackTrace.Substring(loException.StackTrace.IndexOf("line ", 0) + 6)); } }
+                loMainoutputworkfile?.Dispose();
+                string lcStacktrace = string.Empty; if (Regex.IsMatch(loException.StackTrace, "line [0-9]*")) { if (Regex.Match(loException.StackTrace, "line [0-9]*").Index > 0) { lcStacktrace = Convert.ToString(loException.StackTrace.Substring(loException.StackTrace.IndexOf("line ", 0) + 5)); } }
                 // The message goes back to the caller through gcErrormessage, and the log also
                 // gets the last SQL text that was built, which helps tell which query failed.
                 loLdcommon.gcErrormessage = "Error:" + loException.Message + Environment.NewLine + "Method:" + MethodBase.GetCurrentMethod().Name + " Line:" + lcStacktrace;
@@ -304,7 +307,7 @@ namespace GST
                 // This runs on every path, early returns included, and disposes the caller's
                 // connection and sets it to null. The caller has to open a new connection before
                 // calling again.
-                loLdcommon.moDataadapter.Dispose();
+                loLdcommon.moDataadapter?.Dispose();
                 loLdcommon.moDataadapter = null;
                 loLdcommon.gcConn.Dispose();
                 loLdcommon.gcConn = null;
