@@ -2,10 +2,8 @@ using System;
 using System.Data;
 using Ldcommon;
 using Oracle.ManagedDataAccess.Client;
-using System.Diagnostics;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using System.Timers;
 
 namespace GST
 {

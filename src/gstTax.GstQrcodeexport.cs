@@ -2,9 +2,7 @@ using System;
 using System.Reflection;
 using System.IO;
 using System.Data;
-using Microsoft.VisualBasic;
 using System.Text.RegularExpressions;
-using BLL;
 namespace GST
 {
     public partial class gstTax : BLL.BllDisposable

@@ -2,10 +2,8 @@ using Ldcommon;
 using System;
 using System.Data;
 using System.IO;
-using System.Data.SqlClient;
 using System.Text.RegularExpressions;
 using System.Reflection;
-using Oracle.ManagedDataAccess.Client;
 
 namespace GST
 {
