@@ -84,7 +84,7 @@ namespace GST
                 loXmldata = new DataTable();
                 // Each input must hold the columns read below; a missing column or an unparsable
                 // value throws and is reported through the catch block.
-                XmlReadMode lnXmlmode = loXmldata.ReadXml(tcXmlfile);
+                loXmldata.ReadXml(tcXmlfile);
 
                 ///Created Text file
                 srwritegst = null;
@@ -130,7 +130,7 @@ namespace GST
 
                 loXmldata = new DataTable();
                 // Journal voucher rows are appended to the same file, under the same header.
-                XmlReadMode lnXmlmode2 = loXmldata.ReadXml(tcJvXmlfile);
+                loXmldata.ReadXml(tcJvXmlfile);
 
                 for (int j = 0; j <= loXmldata.Rows.Count - 1; j++)
                 {

@@ -52,7 +52,7 @@ namespace GST
                 lcSqlStatement = lcSqlStatement + " GSTQRCODEFILE";
                 lcSqlStatement = lcSqlStatement + " where FIRM_NUM= '" + lcFirmnumber + "'";
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcSqlStatement, loLdcommon.gcConn);
-                int loDatarow = loLdcommon.moDataadapter.Fill(loDataTable);
+                loLdcommon.moDataadapter.Fill(loDataTable);
                 // count(*) always returns one row, so these checks exit only if the query returns
                 // nothing.
                 if ((loDataTable.Rows.Count <= 0))
@@ -89,7 +89,7 @@ namespace GST
                 // deleted.
                 lcSqlStatement = lcSqlStatement + " where (r.DELETED='0' or r.DELETED IS NULL)";
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcSqlStatement, loLdcommon.gcConn);
-                int loDatarow1 = loLdcommon.moDataadapter.Fill(loTransData);
+                loLdcommon.moDataadapter.Fill(loTransData);
                 iRecid = new List<Int64>();
                 cResEwbno = new List<string>();
                 cResIrnNo = new List<string>();
@@ -256,7 +256,7 @@ namespace GST
                     // match. In effect, this makes the left join behave like an inner join.
                     lcSqlStatement = lcSqlStatement + " and b.check in ('P','R')";
                     loLdcommon.moDataadapter = new OracleDataAdapter(lcSqlStatement, loLdcommon.gcConn);
-                    int loDatarow2 = loLdcommon.moDataadapter.Fill(loGetexctable);
+                    loLdcommon.moDataadapter.Fill(loGetexctable);
                     DataRow loDataRow1 = null;
                     for (int rw = 0; rw <= loGetexctable.Rows.Count - 1; rw++)
                     {
@@ -340,7 +340,7 @@ namespace GST
                     insCommand.Parameters.Add(lcEwbno).Value = cResEwbno.ToArray();
                     insCommand.Parameters.Add(lcIrn).Value = cResIrnNo.ToArray();
                     insCommand.Parameters.Add(lcDate).Value = dResDate.ToArray();
-                    int r = insCommand.ExecuteNonQuery();
+                    insCommand.ExecuteNonQuery();
                 }
                 if ((loTrans != null))
                 {
@@ -363,7 +363,7 @@ namespace GST
                     // the format the column is compared in.
                     lcSqlStatement = lcSqlStatement + " AND addeddate='" + tdTransactiondate.ToString(loLdcommon.gcDateformat) + "'";
                     loLdcommon.moDataadapter = new OracleDataAdapter(lcSqlStatement, loLdcommon.gcConn);
-                    int loDatarow3 = loLdcommon.moDataadapter.Fill(loChkdatatab);
+                    loLdcommon.moDataadapter.Fill(loChkdatatab);
                     // The delete runs only when the max RECID is not 0, that is, when a row matched
                     // the same filter. The delete uses that same filter.
                     if (Convert.ToInt64(loChkdatatab.Rows[0]["Recid"]) != 0)
@@ -376,7 +376,7 @@ namespace GST
                         // Without this, the delete would expect parameter arrays.
                         insCommand.ArrayBindCount = 0;
                         insCommand.Parameters.Clear();
-                        int r = insCommand.ExecuteNonQuery();
+                        insCommand.ExecuteNonQuery();
                         if ((loTrans != null))
                         {
                             loTrans.Commit();

@@ -137,7 +137,7 @@ namespace GST
                 loTempdt = new DataTable();
 
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcSqlstatement, loLdcommon.gcConn);
-                int lnGstchargerecordcount = loLdcommon.moDataadapter.Fill(loTempdt);
+                loLdcommon.moDataadapter.Fill(loTempdt);
 
                 // The default narrations stay in place when a code row is missing. If both firm 0
                 // and this firm have the same code, the row read last wins, and ordering by ccode
