@@ -18,7 +18,7 @@ namespace GST
             OracleTransaction loTrans = null;
             // Single quotes are doubled because the firm number is concatenated into several SQL
             // strings.
-            string lcFirmnumber = (Convert.ToString(loLdcommon.gcFirmnumber) ?? string.Empty).Replace("'", "''");
+            string lcFirmnumber = (loLdcommon.gcFirmnumber ?? string.Empty).Replace("'", "''");
             string lcSqlStatement = string.Empty;
             DataTable loDataTable = null, loTransData;
             List<Int64> iRecid = new List<Int64>();
@@ -122,7 +122,7 @@ namespace GST
                                         // character 7 of the fourth field. A value shorter than 7
                                         // characters throws, and the catch block rolls the whole
                                         // run back.
-                                        loDataRow1["invoice_num"] = Convert.ToString(tmpArr[3]).Substring(7);
+                                        loDataRow1["invoice_num"] = tmpArr[3].Substring(7);
                                     }
                                     else
                                     {
@@ -133,7 +133,7 @@ namespace GST
                                     loDataRow1["EWAYBILLNO"] = tmpArr[9];
                                     if ((tlContract))
                                     {
-                                        iRecid.Add(Convert.ToInt64(Convert.ToString(tmpArr[3]).Substring(7)));
+                                        iRecid.Add(Convert.ToInt64(tmpArr[3].Substring(7)));
                                     }
                                     else
                                     {
@@ -141,8 +141,8 @@ namespace GST
                                         // throws and aborts the run before anything is written.
                                         iRecid.Add(Convert.ToString(loDataTable.Rows[0]["FILETYPE"]).Trim() == "P" ? Convert.ToInt64(tmpArr[3].Substring(2)) : Convert.ToInt64(tmpArr[3]));
                                     }
-                                    cResEwbno.Add(Convert.ToString(tmpArr[7]));
-                                    cResIrnNo.Add(Convert.ToString(tmpArr[6]));
+                                    cResEwbno.Add(tmpArr[7]);
+                                    cResIrnNo.Add(tmpArr[6]);
                                     // Dates are parsed with the current culture. A blank or
                                     // differently formatted field throws and ends the run.
                                     dResDate.Add(Convert.ToDateTime(tmpArr[9]));
@@ -157,7 +157,7 @@ namespace GST
                                         // For example, "XYZ0000012345" becomes 0000012345 and is
                                         // stored as 12345. A field shorter than 10 characters
                                         // throws.
-                                        loDataRow1["invoice_num"] = Convert.ToInt64(Convert.ToString(tmpArr[3]).Substring(Convert.ToString(tmpArr[3]).Length - 10));
+                                        loDataRow1["invoice_num"] = Convert.ToInt64(tmpArr[3].Substring(tmpArr[3].Length - 10));
                                     }
                                     else
                                     {
@@ -168,14 +168,14 @@ namespace GST
                                     loDataRow1["EWAYBILLNO"] = tmpArr[14];
                                     if ((tlContract))
                                     {
-                                        iRecid.Add(Convert.ToInt64(Convert.ToString(tmpArr[3]).Substring(Convert.ToString(tmpArr[3]).Length - 10)));
+                                        iRecid.Add(Convert.ToInt64(tmpArr[3].Substring(tmpArr[3].Length - 10)));
                                     }
                                     else
                                     {
                                         iRecid.Add(Convert.ToInt64(tmpArr[3]));
                                     }
-                                    cResEwbno.Add(Convert.ToString(tmpArr[15]));
-                                    cResIrnNo.Add(Convert.ToString(tmpArr[13]));
+                                    cResEwbno.Add(tmpArr[15]);
+                                    cResIrnNo.Add(tmpArr[13]);
                                     dResDate.Add(Convert.ToDateTime(tmpArr[14]));
                                     break;
 
@@ -184,7 +184,7 @@ namespace GST
                                     loDataRow1 = loTransData.NewRow();
                                     if ((tlContract))
                                     {
-                                        loDataRow1["invoice_num"] = Convert.ToInt64(Convert.ToString(tmpArr[17]).Substring(Convert.ToString(tmpArr[17]).Length - 10));
+                                        loDataRow1["invoice_num"] = Convert.ToInt64(tmpArr[17].Substring(tmpArr[17].Length - 10));
                                     }
                                     else
                                     {
@@ -195,14 +195,14 @@ namespace GST
                                     loDataRow1["EWAYBILLNO"] = tmpArr[18];
                                     if ((tlContract))
                                     {
-                                        iRecid.Add(Convert.ToInt64(Convert.ToString(tmpArr[17]).Substring(Convert.ToString(tmpArr[17]).Length - 10)));
+                                        iRecid.Add(Convert.ToInt64(tmpArr[17].Substring(tmpArr[17].Length - 10)));
                                     }
                                     else
                                     {
                                         iRecid.Add(Convert.ToInt64(tmpArr[17]));
                                     }
-                                    cResEwbno.Add(Convert.ToString(tmpArr[15]));
-                                    cResIrnNo.Add(Convert.ToString(tmpArr[6]));
+                                    cResEwbno.Add(tmpArr[15]);
+                                    cResIrnNo.Add(tmpArr[6]);
                                     dResDate.Add(Convert.ToDateTime(tmpArr[18]));
                                     break;
 
@@ -211,7 +211,7 @@ namespace GST
                                     loDataRow1 = loTransData.NewRow();
                                     if ((tlContract))
                                     {
-                                        loDataRow1["invoice_num"] = Convert.ToInt64(Convert.ToString(tmpArr[4]).Substring(Convert.ToString(tmpArr[4]).Length - 10));
+                                        loDataRow1["invoice_num"] = Convert.ToInt64(tmpArr[4].Substring(tmpArr[4].Length - 10));
                                     }
                                     else
                                     {
@@ -222,14 +222,14 @@ namespace GST
                                     loDataRow1["EWAYBILLNO"] = tmpArr[6];
                                     if ((tlContract))
                                     {
-                                        iRecid.Add(Convert.ToInt64(Convert.ToString(tmpArr[4]).Substring(Convert.ToString(tmpArr[4]).Length - 10)));
+                                        iRecid.Add(Convert.ToInt64(tmpArr[4].Substring(tmpArr[4].Length - 10)));
                                     }
                                     else
                                     {
                                         iRecid.Add(Convert.ToInt64(tmpArr[4]));
                                     }
-                                    cResEwbno.Add(Convert.ToString(tmpArr[10]));
-                                    cResIrnNo.Add(Convert.ToString(tmpArr[1]));
+                                    cResEwbno.Add(tmpArr[10]);
+                                    cResIrnNo.Add(tmpArr[1]);
                                     dResDate.Add(Convert.ToDateTime(tmpArr[6]));
                                     break;
                             }
@@ -331,7 +331,7 @@ namespace GST
                     // Array binding runs the merge once per collected invoice in a single round
                     // trip. The four lists grow together, one entry per line or row, so their
                     // counts always match iRecid.
-                    insCommand.ArrayBindCount = Convert.ToInt32(iRecid.Count);
+                    insCommand.ArrayBindCount = iRecid.Count;
                     insCommand.Parameters.Clear();
                     // The four parameter arrays are bound positionally, so their order here must
                     // match the order of the placeholders in the statement: recid, ewbno, irn,
@@ -430,7 +430,7 @@ namespace GST
                 {
                     if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, @"line\s*[0-9]+").Index > 0)
                     {
-                        loStackTrace = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf("line", 0) + 5));
+                        loStackTrace = ex.StackTrace.Substring(ex.StackTrace.IndexOf("line", 0) + 5);
                     }
                 }
                 loLdcommon.gcErrormessage = "Issue in Deleting QR Response \n" + ex.Message + Environment.NewLine + "Method : " + MethodInfo.GetCurrentMethod().Name + "\nLine No : " + loStackTrace;

@@ -246,7 +246,7 @@ namespace GST
                         // Convert.ToInt32 throws on a value above int range. The catch block below
                         // then reports it.
                         int lnVoucherno = Convert.ToInt32(loGstseriesdt.Rows[0]["cVchrno"]) + lnVouchercount++;
-                        string lcStringvoucherno = lnVoucherno.ToString().Trim();
+                        string lcStringvoucherno = lnVoucherno.ToString();
                         // The database pads to 12 digits, but the conversion to int drops the
                         // leading zeros, and they are then padded back to 7. For series code "JV"
                         // and next number 42 this gives "JV   0000042". PadRight and PadLeft only
@@ -260,7 +260,7 @@ namespace GST
                         // the ledger from gst_posgst. Both end in a literal 0 field, so the
                         // importer must expect that column count.
                         loMainoutputworkfile.WriteLine(lcVoucherno + "^" + tdJournaldate.ToString("dd/MM/yyyy") + "^" + tcExchcode + "^" + lcTemp + "^" + laVouchernarrations[lnJ] + "^" + Convert.ToString(lnAmount) + "^" + tcNarrationline1 + "^" + tcNarrationline2 + "^" + tcNarrationline3 + "^" + tcNarrationline4 + "^0");
-                        loMainoutputworkfile.WriteLine(lcVoucherno + "^" + tdJournaldate.ToString("dd/MM/yyyy") + "^" + tcExchcode + "^" + "3111000".ToString() + "^" + lcTemp + "^" + Convert.ToString(thisRow[0]["gst_posgst"]) + "^" + Convert.ToString(lnAmount) + "^" + tcNarrationline1 + "^" + tcNarrationline2 + "^" + tcNarrationline3 + "^" + tcNarrationline4 + "^0");
+                        loMainoutputworkfile.WriteLine(lcVoucherno + "^" + tdJournaldate.ToString("dd/MM/yyyy") + "^" + tcExchcode + "^" + "3111000" + "^" + lcTemp + "^" + Convert.ToString(thisRow[0]["gst_posgst"]) + "^" + Convert.ToString(lnAmount) + "^" + tcNarrationline1 + "^" + tcNarrationline2 + "^" + tcNarrationline3 + "^" + tcNarrationline4 + "^0");
                     }
                 }
 
@@ -293,7 +293,7 @@ namespace GST
                 //clean up of variables
                 ///////////////////////
                 loMainoutputworkfile?.Dispose();
-                string lcStacktrace = string.Empty; if (Regex.IsMatch(loException.StackTrace, "line [0-9]*")) { if (Regex.Match(loException.StackTrace, "line [0-9]*").Index > 0) { lcStacktrace = Convert.ToString(loException.StackTrace.Substring(loException.StackTrace.IndexOf("line ", 0) + 5)); } }
+                string lcStacktrace = string.Empty; if (Regex.IsMatch(loException.StackTrace, "line [0-9]*")) { if (Regex.Match(loException.StackTrace, "line [0-9]*").Index > 0) { lcStacktrace = loException.StackTrace.Substring(loException.StackTrace.IndexOf("line ", 0) + 5); } }
                 // The message goes back to the caller through gcErrormessage, and the log also
                 // gets the last SQL text that was built, which helps tell which query failed.
                 loLdcommon.gcErrormessage = "Error:" + loException.Message + Environment.NewLine + "Method:" + MethodBase.GetCurrentMethod().Name + " Line:" + lcStacktrace;
