@@ -45,7 +45,7 @@ namespace GST
 
                 string lcMainfilter = " 1=1";
                 string lcSubfilter = " 1=1";
-                string lcBranthfilter = string.Empty;
+                string lcBranchfilter = string.Empty;
                 string lcZonefilter = string.Empty;
                 string lcRegionfilter = string.Empty;
                 string lcStatefilter = string.Empty;
@@ -67,7 +67,7 @@ namespace GST
                             int i = 1;
                             lcMainfilter = " (QBMAIN.BR_CODE='XXX'";
                             lcSubfilter = " (QBMAIN.BR_CODE='XXX'";
-                            lcBranthfilter = " (CUSTOMER.BU_NAME='XXX'";
+                            lcBranchfilter = " (CUSTOMER.BU_NAME='XXX'";
                             lcZonefilter = " (QBMAIN.BROKER_NM='XXX'";
                             lcRegionfilter = " (QBMAIN.BROKER_NM='XXX'";
                             for (i = 0; i <= (loLdcommon.gaSubbranchho.Length - 1); i++)
@@ -75,21 +75,21 @@ namespace GST
                                 string lcBind = BindValue(loCommand, "pbr" + i, loLdcommon.gaSubbranchho[i]);
                                 lcMainfilter = lcMainfilter + " OR QBMAIN.BR_CODE=" + lcBind;
                                 lcSubfilter = lcSubfilter + " OR QBMAIN.BR_CODE=" + lcBind;
-                                lcBranthfilter = lcBranthfilter + " OR CUSTOMER.BU_NAME=" + lcBind;
+                                lcBranchfilter = lcBranchfilter + " OR CUSTOMER.BU_NAME=" + lcBind;
                                 lcZonefilter = lcZonefilter + " OR QBMAIN.BROKER_NM=" + lcBind;
                                 lcRegionfilter = lcRegionfilter + " OR QBMAIN.BROKER_NM=" + lcBind;
                                 if (i + 1 <= loLdcommon.gaSubbranchho.Length - 1)
                                 {
                                     if (loLdcommon.gaSubbranchho[i + 1].Trim() != string.Empty)
                                     {
-                                        lcBranthfilter = lcBranthfilter + " OR ";
+                                        lcBranchfilter = lcBranchfilter + " OR ";
                                         lcZonefilter = lcZonefilter + " OR ";
                                         lcRegionfilter = lcRegionfilter + " OR ";
                                         continue;
                                     }
                                     else
                                     {
-                                        lcBranthfilter = lcBranthfilter + ")";
+                                        lcBranchfilter = lcBranchfilter + ")";
                                         lcZonefilter = lcZonefilter + ")";
                                         lcRegionfilter = lcRegionfilter + ")";
                                         break;
@@ -161,7 +161,7 @@ namespace GST
                             string lcBind = BindValue(loCommand, "pbr0", loLdcommon.gcBranchcode);
                             lcMainfilter = " QBMAIN.BR_CODE=" + lcBind;
                             lcSubfilter = " QBMAIN.BR_CODE=" + lcBind;
-                            lcBranthfilter = " CUSTOMER.BU_NAME=" + lcBind;
+                            lcBranchfilter = " CUSTOMER.BU_NAME=" + lcBind;
                             lcZonefilter = " QBMAIN.BROKER_NM=" + lcBind;
                             lcRegionfilter = " QBMAIN.BROKER_NM=" + lcBind;
                         }

@@ -188,17 +188,17 @@ namespace GST
                 srwritegst?.Dispose();
                 srwritegst = null;
 
-                int lnio = 0;
-                // lnio stays 0 unless the stack trace ends with a ":::" line marker.
+                int lnLineno = 0;
+                // lnLineno stays 0 unless the stack trace ends with a ":::" line marker.
                 if (Regex.IsMatch(ex.StackTrace, @"(:::\sline=([0-9]+)$)"))
                 {
                     if (Regex.Match(ex.StackTrace, @"(:::\sline=([0-9]+)$)").Index > 0)
                     {
-                        lnio = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":::", 0) + 9));
+                        lnLineno = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":::", 0) + 9));
                     }
                 }
 
-                loLdcommon.gcErrormessage = "in process-" + ex.Message + Environment.NewLine + "Called From : " + MethodBase.GetCurrentMethod().Name + " Near Line No:- " + lnio.ToString();
+                loLdcommon.gcErrormessage = "in process-" + ex.Message + Environment.NewLine + "Called From : " + MethodBase.GetCurrentMethod().Name + " Near Line No:- " + lnLineno.ToString();
                 // The log entry carries the message built above together with the full stack
                 // trace.
                 loLdcommon.WriteToErrorLog("GST", ex.StackTrace, loLdcommon.gcErrormessage, loLdcommon.gcFirmnumber, "PICKINGLIST", "PICKINGLIST");

@@ -245,7 +245,7 @@ namespace GST
                 else
                 {
                     //'--For Direct table read--
-                    DataTable loGetexctable = new DataTable();
+                    DataTable loResponsetable = new DataTable();
                     lcSqlStatement = "Select Recid invoice_num,status_cd ERR_MSG,status_sub_cd,EWB_NO,a.ADDEDBY,a.ADDED_DATE EWAYBILLNO from ";
                     lcSqlStatement = lcSqlStatement + " GSTRESPONSE a left join gstthirdparty  b on a.firm_num=b.firm_num ";
                     // Only the first 12 characters of EWB_NO are compared with party_reference.
@@ -256,47 +256,47 @@ namespace GST
                     // match. In effect, this makes the left join behave like an inner join.
                     lcSqlStatement = lcSqlStatement + " and b.check in ('P','R')";
                     loLdcommon.moDataadapter = new OracleDataAdapter(lcSqlStatement, loLdcommon.gcConn);
-                    loLdcommon.moDataadapter.Fill(loGetexctable);
+                    loLdcommon.moDataadapter.Fill(loResponsetable);
                     DataRow loDataRow1 = null;
-                    for (int rw = 0; rw <= loGetexctable.Rows.Count - 1; rw++)
+                    for (int rw = 0; rw <= loResponsetable.Rows.Count - 1; rw++)
                     {
                         loDataRow1 = loTransData.NewRow();
                         if ((tlContract))
                         {
-                            loDataRow1["invoice_num"] = Convert.ToInt64(Convert.ToString(loGetexctable.Rows[rw]["invoice_num"]).Substring(Convert.ToString(loGetexctable.Rows[rw]["invoice_num"]).Length - 10));
+                            loDataRow1["invoice_num"] = Convert.ToInt64(Convert.ToString(loResponsetable.Rows[rw]["invoice_num"]).Substring(Convert.ToString(loResponsetable.Rows[rw]["invoice_num"]).Length - 10));
                         }
                         else
                         {
-                            loDataRow1["invoice_num"] = loGetexctable.Rows[rw]["invoice_num"];
+                            loDataRow1["invoice_num"] = loResponsetable.Rows[rw]["invoice_num"];
                         }
-                        loDataRow1["ERR_MSG"] = loGetexctable.Rows[rw]["ERR_MSG"];
-                        loDataRow1["ERR_CD"] = loGetexctable.Rows[rw]["EWB_NO"];
-                        loDataRow1["EWAYBILLNO"] = loGetexctable.Rows[rw]["EWAYBILLNO"];
+                        loDataRow1["ERR_MSG"] = loResponsetable.Rows[rw]["ERR_MSG"];
+                        loDataRow1["ERR_CD"] = loResponsetable.Rows[rw]["EWB_NO"];
+                        loDataRow1["EWAYBILLNO"] = loResponsetable.Rows[rw]["EWAYBILLNO"];
                         if ((tlContract))
                         {
-                            iRecid.Add(Convert.ToInt64(Convert.ToString(loGetexctable.Rows[rw]["invoice_num"]).Substring(Convert.ToString(loGetexctable.Rows[rw]["invoice_num"]).Length - 10)));
+                            iRecid.Add(Convert.ToInt64(Convert.ToString(loResponsetable.Rows[rw]["invoice_num"]).Substring(Convert.ToString(loResponsetable.Rows[rw]["invoice_num"]).Length - 10)));
                         }
                         else
                         {
-                            iRecid.Add(Convert.ToInt64(loGetexctable.Rows[rw]["invoice_num"]));
+                            iRecid.Add(Convert.ToInt64(loResponsetable.Rows[rw]["invoice_num"]));
                         }
-                        cResEwbno.Add(Convert.ToString(loGetexctable.Rows[rw]["ERR_MSG"]));
-                        cResIrnNo.Add(Convert.ToString(loGetexctable.Rows[rw]["EWB_NO"]));
-                        dResDate.Add(Convert.ToDateTime(loGetexctable.Rows[rw]["EWAYBILLNO"]));
+                        cResEwbno.Add(Convert.ToString(loResponsetable.Rows[rw]["ERR_MSG"]));
+                        cResIrnNo.Add(Convert.ToString(loResponsetable.Rows[rw]["EWB_NO"]));
+                        dResDate.Add(Convert.ToDateTime(loResponsetable.Rows[rw]["EWAYBILLNO"]));
                         loTransData.Rows.Add(loDataRow1);
                     }
-                    loGetexctable?.Dispose();
-                    loGetexctable = null;
+                    loResponsetable?.Dispose();
+                    loResponsetable = null;
                     loDataRow1 = null;
                 }
 
                 //'--added to read response file from thirdparty and insert if not exist in sql response table--
                 loTrans = loLdcommon.gcConn.BeginTransaction();
                 insCommand.Transaction = loTrans;
-                OracleParameter lcRecid = new OracleParameter("ora_recid", OracleDbType.NChar);
-                OracleParameter lcEwbno = new OracleParameter("ora_ewbno", OracleDbType.Varchar2);
-                OracleParameter lcIrn = new OracleParameter("ora_irn", OracleDbType.Char);
-                OracleParameter lcDate = new OracleParameter("ora_date", OracleDbType.Date);
+                OracleParameter loRecid = new OracleParameter("ora_recid", OracleDbType.NChar);
+                OracleParameter loEwbno = new OracleParameter("ora_ewbno", OracleDbType.Varchar2);
+                OracleParameter loIrn = new OracleParameter("ora_irn", OracleDbType.Char);
+                OracleParameter loDate = new OracleParameter("ora_date", OracleDbType.Date);
                 // When nothing was collected, no statement runs, but the empty transaction is
                 // still committed.
                 if (iRecid.Count != 0)
@@ -336,10 +336,10 @@ namespace GST
                     // The four parameter arrays are bound positionally, so their order here must
                     // match the order of the placeholders in the statement: recid, ewbno, irn,
                     // date. Each array must also hold exactly ArrayBindCount entries.
-                    insCommand.Parameters.Add(lcRecid).Value = iRecid.ToArray();
-                    insCommand.Parameters.Add(lcEwbno).Value = cResEwbno.ToArray();
-                    insCommand.Parameters.Add(lcIrn).Value = cResIrnNo.ToArray();
-                    insCommand.Parameters.Add(lcDate).Value = dResDate.ToArray();
+                    insCommand.Parameters.Add(loRecid).Value = iRecid.ToArray();
+                    insCommand.Parameters.Add(loEwbno).Value = cResEwbno.ToArray();
+                    insCommand.Parameters.Add(loIrn).Value = cResIrnNo.ToArray();
+                    insCommand.Parameters.Add(loDate).Value = dResDate.ToArray();
                     insCommand.ExecuteNonQuery();
                 }
                 if ((loTrans != null))
@@ -384,14 +384,14 @@ namespace GST
                     }
                     loChkdatatab?.Dispose();
                     loChkdatatab = null;
-                    lcRecid?.Dispose();
-                    lcEwbno?.Dispose();
-                    lcIrn?.Dispose();
-                    lcDate?.Dispose();
-                    lcRecid = null;
-                    lcEwbno = null;
-                    lcIrn = null;
-                    lcDate = null;
+                    loRecid?.Dispose();
+                    loEwbno?.Dispose();
+                    loIrn?.Dispose();
+                    loDate?.Dispose();
+                    loRecid = null;
+                    loEwbno = null;
+                    loIrn = null;
+                    loDate = null;
                 }
                 // The reported count is every row read from the file or table, including those the
                 // merge skipped as already present.
@@ -422,7 +422,7 @@ namespace GST
             }
             catch (Exception ex)
             {
-                string loStackTrace = string.Empty;
+                string lcStacktrace = string.Empty;
                 // Takes the text after the first "line" in the stack trace, skipping "line" and
                 // the following space. This is done only when a line marker exists past the
                 // start.
@@ -430,10 +430,10 @@ namespace GST
                 {
                     if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, @"line\s*[0-9]+").Index > 0)
                     {
-                        loStackTrace = ex.StackTrace.Substring(ex.StackTrace.IndexOf("line", 0) + 5);
+                        lcStacktrace = ex.StackTrace.Substring(ex.StackTrace.IndexOf("line", 0) + 5);
                     }
                 }
-                loLdcommon.gcErrormessage = "Issue in Deleting QR Response \n" + ex.Message + Environment.NewLine + "Method : " + MethodInfo.GetCurrentMethod().Name + "\nLine No : " + loStackTrace;
+                loLdcommon.gcErrormessage = "Issue in Deleting QR Response \n" + ex.Message + Environment.NewLine + "Method : " + MethodInfo.GetCurrentMethod().Name + "\nLine No : " + lcStacktrace;
                 // The last SQL statement built is logged with the error, so the failing query can
                 // be seen.
                 loLdcommon.WriteToErrorLog("CmnProvider", ex.StackTrace, loLdcommon.gcErrormessage, loLdcommon.gcFirmnumber, ")", lcSqlStatement);

@@ -17,7 +17,7 @@ namespace GST
             string lcSqlstatement = string.Empty;
             string lcFilepath;
             DataTable loGsthsntable, loGsttempdt;
-            int lnContracttypeid = 0;
+            int lnGsttype = 0;
             DataTable loTempdt;
             String lcCgstvchnonarr;
             String lcIgstvchnonarr;
@@ -96,7 +96,7 @@ namespace GST
                 lcSqlstatement = string.Empty;
                 // The first query fetches the ledger rows of ntype 1 to 4, the four kinds that the
                 // loop below asks for.
-                lnContracttypeid = 4;
+                lnGsttype = 4;
                 lcSqlstatement = "select cast(nvl(nvl(a.fgrandtotal,0),0)-nvl(nvl(a.fservicetax,0),0)-";
                 lcSqlstatement += "nvl(nvl(a.fsecuritytranscharge,0),0)-nvl(a.fsecuritytaxes,0)-";
                 lcSqlstatement += "nvl(nvl(a.fsebiturnoverchrg,0),0)-nvl(a.fkrish_privilage,0)-nvl(a.fstamp_duty,0)+nvl(a.rounding_diff,0)  as number(12,2)) as value, ";
@@ -106,7 +106,7 @@ namespace GST
                 lcSqlstatement += " and cangle=:cangle and cpaytype='R' and ccontrstatus!='C' ";
                 lcSqlstatement += " and a.cbookcd=b.cProductcode ";
                 lcSqlstatement = lcSqlstatement + " and a.cFirmcd=" + loLdcommon.gcFirmnumber + "";
-                lcSqlstatement = lcSqlstatement + " and a.ccontrtype=b.cGstgroup and ntype <='" + lnContracttypeid.ToString() + "'";
+                lcSqlstatement = lcSqlstatement + " and a.ccontrtype=b.cGstgroup and ntype <='" + lnGsttype.ToString() + "'";
 
                 OracleCommand loLedgercommand = new OracleCommand(lcSqlstatement, loLdcommon.gcConn);
                 loLedgercommand.Parameters.Add(new OracleParameter("cexchcd", tcExchcode));
@@ -193,11 +193,11 @@ namespace GST
                         }
                         // ntype 1 to 4 follows the array order CGST, IGST, SGST, UGST, so these
                         // arrays and the ledger settings must keep that order.
-                        lnContracttypeid = lnJ + 1;
+                        lnGsttype = lnJ + 1;
                         // A matching ledger row is needed for each contract type and tax kind that
                         // has a nonzero amount. Types whose amounts are all zero need no row.
-                        DataRow[] thisRow = loGsttempdt.Select("ccontrtype='" + Convert.ToString(loGsthsntable.Rows[lnI]["ccontrtype"]) + "' and ntype='" + lnContracttypeid.ToString() + "'");
-                        if (thisRow == null || thisRow.Length == 0)
+                        DataRow[] laLedgerrows = loGsttempdt.Select("ccontrtype='" + Convert.ToString(loGsthsntable.Rows[lnI]["ccontrtype"]) + "' and ntype='" + lnGsttype.ToString() + "'");
+                        if (laLedgerrows == null || laLedgerrows.Length == 0)
                         {
                             // The work file is closed but left on disk, and tcOutputfile stays
                             // null, so the caller never receives the partial file's name.
@@ -260,7 +260,7 @@ namespace GST
                         // the ledger from gst_posgst. Both end in a literal 0 field, so the
                         // importer must expect that column count.
                         loMainoutputworkfile.WriteLine(lcVoucherno + "^" + tdJournaldate.ToString("dd/MM/yyyy") + "^" + tcExchcode + "^" + lcTemp + "^" + laVouchernarrations[lnJ] + "^" + Convert.ToString(lnAmount) + "^" + tcNarrationline1 + "^" + tcNarrationline2 + "^" + tcNarrationline3 + "^" + tcNarrationline4 + "^0");
-                        loMainoutputworkfile.WriteLine(lcVoucherno + "^" + tdJournaldate.ToString("dd/MM/yyyy") + "^" + tcExchcode + "^" + "3111000" + "^" + lcTemp + "^" + Convert.ToString(thisRow[0]["gst_posgst"]) + "^" + Convert.ToString(lnAmount) + "^" + tcNarrationline1 + "^" + tcNarrationline2 + "^" + tcNarrationline3 + "^" + tcNarrationline4 + "^0");
+                        loMainoutputworkfile.WriteLine(lcVoucherno + "^" + tdJournaldate.ToString("dd/MM/yyyy") + "^" + tcExchcode + "^" + "3111000" + "^" + lcTemp + "^" + Convert.ToString(laLedgerrows[0]["gst_posgst"]) + "^" + Convert.ToString(lnAmount) + "^" + tcNarrationline1 + "^" + tcNarrationline2 + "^" + tcNarrationline3 + "^" + tcNarrationline4 + "^0");
                     }
                 }
 
