@@ -181,7 +181,7 @@ namespace GST
 
                 for (int lnI = 0; lnI <= loGsthsntable.Rows.Count - 1; lnI++)
                 {
-                    for (int lnJ = 0; lnJ <= 3; lnJ++)
+                    for (int lnJ = 0; lnJ <= laAmountcolumns.Length - 1; lnJ++)
                     {
                         // The amount is the tax value plus its rounding difference, for example
                         // 9.00 + (-0.01) = 8.99. Only an exact zero is skipped, so a tiny nonzero
