@@ -8,7 +8,7 @@ using Oracle.ManagedDataAccess.Client;
 namespace Example
 {
     /// <summary>
-    /// Opens the connection as a caller does, runs the job named by the first argument and prints
+    /// Opens the connection as a caller does, runs the method named by the first argument and prints
     /// what it returns. Dates are yyyy-MM-dd; lists are "|!|"-separated.
     /// </summary>
     public static class Program

@@ -5,7 +5,7 @@ using Ldcommon;
 using Oracle.ManagedDataAccess.Client;
 using Xunit;
 
-// The jobs share one database, so the tests run one at a time.
+// The tests share one database, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace GST.Tests
