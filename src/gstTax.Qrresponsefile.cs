@@ -35,9 +35,9 @@ namespace GST
                     return null;
                 }
                 // A 32-bit process on a 64-bit OS is rejected before any query runs.
-                if ((System.Environment.Is64BitOperatingSystem))
+                if (System.Environment.Is64BitOperatingSystem)
                 {
-                    if ((System.Environment.Is64BitProcess == false))
+                    if (System.Environment.Is64BitProcess == false)
                     {
                         loLdcommon.gcErrormessage = "Cannot open server connection, your OS is 64-bit";
                         if (loLdcommon.gcConn.State == ConnectionState.Open)
@@ -55,7 +55,7 @@ namespace GST
                 loLdcommon.moDataadapter.Fill(loDataTable);
                 // count(*) always returns one row, so these checks exit only if the query returns
                 // nothing.
-                if ((loDataTable.Rows.Count <= 0))
+                if (loDataTable.Rows.Count <= 0)
                 {
                     loLdcommon.gcErrormessage = "No Reponse File";
                     if (loLdcommon.gcConn.State == ConnectionState.Open)
@@ -66,7 +66,7 @@ namespace GST
                     loDataTable = null;
                     return null;
                 }
-                if ((string.IsNullOrEmpty(Convert.ToString(loDataTable.Rows[0]["Filecnt"]))))
+                if (string.IsNullOrEmpty(Convert.ToString(loDataTable.Rows[0]["Filecnt"])))
                 {
                     loLdcommon.gcErrormessage = "No Reponse File";
                     if (loLdcommon.gcConn.State == ConnectionState.Open)
@@ -98,7 +98,7 @@ namespace GST
                 // B types when no file is present. A missing file for any other type adds no rows.
                 if ((Convert.ToString(loDataTable.Rows[0]["FILETYPE"]).Trim() != "B") || (File.Exists(tcResponsefile)))
                 {
-                    if ((File.Exists(tcResponsefile)))
+                    if (File.Exists(tcResponsefile))
                     {
                         objReader = File.OpenText(tcResponsefile);
                         // Skips the header line. A file containing only a header adds no rows, and
@@ -116,7 +116,7 @@ namespace GST
                                 case "P":
                                     tmpArr = objReader.ReadLine().Split(new char[] { '|' });
                                     loDataRow1 = loTransData.NewRow();
-                                    if ((tlContract))
+                                    if (tlContract)
                                     {
                                         // For contract firms the invoice number starts at
                                         // character 7 of the fourth field. A value shorter than 7
@@ -131,7 +131,7 @@ namespace GST
                                     loDataRow1["ERR_MSG"] = tmpArr[7];
                                     loDataRow1["ERR_CD"] = tmpArr[6];
                                     loDataRow1["EWAYBILLNO"] = tmpArr[9];
-                                    if ((tlContract))
+                                    if (tlContract)
                                     {
                                         iRecid.Add(Convert.ToInt64(tmpArr[3].Substring(7)));
                                     }
@@ -151,7 +151,7 @@ namespace GST
                                 case "T":
                                     tmpArr = objReader.ReadLine().Split(new char[] { ',' });
                                     loDataRow1 = loTransData.NewRow();
-                                    if ((tlContract))
+                                    if (tlContract)
                                     {
                                         // For contract firms only the last 10 characters are kept.
                                         // For example, "XYZ0000012345" becomes 0000012345 and is
@@ -166,7 +166,7 @@ namespace GST
                                     loDataRow1["ERR_MSG"] = tmpArr[15];
                                     loDataRow1["ERR_CD"] = tmpArr[13];
                                     loDataRow1["EWAYBILLNO"] = tmpArr[14];
-                                    if ((tlContract))
+                                    if (tlContract)
                                     {
                                         iRecid.Add(Convert.ToInt64(tmpArr[3].Substring(tmpArr[3].Length - 10)));
                                     }
@@ -182,7 +182,7 @@ namespace GST
                                 case "B":
                                     tmpArr = objReader.ReadLine().Split(new char[] { ',' });
                                     loDataRow1 = loTransData.NewRow();
-                                    if ((tlContract))
+                                    if (tlContract)
                                     {
                                         loDataRow1["invoice_num"] = Convert.ToInt64(tmpArr[17].Substring(tmpArr[17].Length - 10));
                                     }
@@ -193,7 +193,7 @@ namespace GST
                                     loDataRow1["ERR_MSG"] = tmpArr[15];
                                     loDataRow1["ERR_CD"] = tmpArr[6];
                                     loDataRow1["EWAYBILLNO"] = tmpArr[18];
-                                    if ((tlContract))
+                                    if (tlContract)
                                     {
                                         iRecid.Add(Convert.ToInt64(tmpArr[17].Substring(tmpArr[17].Length - 10)));
                                     }
@@ -209,7 +209,7 @@ namespace GST
                                 case "D":
                                     tmpArr = objReader.ReadLine().Split(new char[] { ',' });
                                     loDataRow1 = loTransData.NewRow();
-                                    if ((tlContract))
+                                    if (tlContract)
                                     {
                                         loDataRow1["invoice_num"] = Convert.ToInt64(tmpArr[4].Substring(tmpArr[4].Length - 10));
                                     }
@@ -220,7 +220,7 @@ namespace GST
                                     loDataRow1["ERR_MSG"] = tmpArr[10];
                                     loDataRow1["ERR_CD"] = tmpArr[1];
                                     loDataRow1["EWAYBILLNO"] = tmpArr[6];
-                                    if ((tlContract))
+                                    if (tlContract)
                                     {
                                         iRecid.Add(Convert.ToInt64(tmpArr[4].Substring(tmpArr[4].Length - 10)));
                                     }
@@ -261,7 +261,7 @@ namespace GST
                     for (int rw = 0; rw <= loResponsetable.Rows.Count - 1; rw++)
                     {
                         loDataRow1 = loTransData.NewRow();
-                        if ((tlContract))
+                        if (tlContract)
                         {
                             loDataRow1["invoice_num"] = Convert.ToInt64(Convert.ToString(loResponsetable.Rows[rw]["invoice_num"]).Substring(Convert.ToString(loResponsetable.Rows[rw]["invoice_num"]).Length - 10));
                         }
@@ -272,7 +272,7 @@ namespace GST
                         loDataRow1["ERR_MSG"] = loResponsetable.Rows[rw]["ERR_MSG"];
                         loDataRow1["ERR_CD"] = loResponsetable.Rows[rw]["EWB_NO"];
                         loDataRow1["EWAYBILLNO"] = loResponsetable.Rows[rw]["EWAYBILLNO"];
-                        if ((tlContract))
+                        if (tlContract)
                         {
                             iRecid.Add(Convert.ToInt64(Convert.ToString(loResponsetable.Rows[rw]["invoice_num"]).Substring(Convert.ToString(loResponsetable.Rows[rw]["invoice_num"]).Length - 10)));
                         }
@@ -301,7 +301,7 @@ namespace GST
                 // still committed.
                 if (iRecid.Count != 0)
                 {
-                    if ((tlContract))
+                    if (tlContract)
                     {
                         lcSqlStatement = "Merge into GSTGENERATERESPONSE using ";
                         lcSqlStatement = lcSqlStatement + "(Select :ora_recid ora_recid,:ora_ewbno ora_ewbno,";
@@ -342,11 +342,11 @@ namespace GST
                     insCommand.Parameters.Add(loDate).Value = dResDate.ToArray();
                     insCommand.ExecuteNonQuery();
                 }
-                if ((loTrans != null))
+                if (loTrans != null)
                 {
                     loTrans.Commit();
                 }
-                if ((tlContract))
+                if (tlContract)
                 {
                     DataTable loChkdatatab = new DataTable();
                     // This starts a second transaction for the cleanup. The merge has already been
@@ -377,7 +377,7 @@ namespace GST
                         insCommand.ArrayBindCount = 0;
                         insCommand.Parameters.Clear();
                         insCommand.ExecuteNonQuery();
-                        if ((loTrans != null))
+                        if (loTrans != null)
                         {
                             loTrans.Commit();
                         }
