@@ -22,8 +22,8 @@ namespace GST
             tcB2coutputfile = string.Empty;
             string lcFilepath;
             string lcSQLcommand;
-            DataTable loDatatable=default(DataTable);
-            StreamWriter loSw =default(StreamWriter);
+            DataTable loDatatable=null;
+            StreamWriter loSw =null;
             string lcOutputfile;
 
             try
@@ -400,7 +400,7 @@ namespace GST
 
                 // The line number stays 0 when the stack trace carries no file and line
                 // information.
-                int lnLineNo = default(int);
+                int lnLineNo = 0;
                 if (Regex.IsMatch(ex.StackTrace, @"(?<=\.cs):\w?line \d+"))
                 {
                     if (Regex.Match(ex.StackTrace, @"(?<=\.cs):\w?line \d+").Index > 0)
